@@ -40,6 +40,7 @@ public partial class MusicPlayer {
             this.axWindowsMediaPlayer1.TabStop = false;
             this.axWindowsMediaPlayer1.Visible = false;
             this.axWindowsMediaPlayer1.PlayStateChange += new AxWMPLib._WMPOCXEvents_PlayStateChangeEventHandler(this.axWindowsMediaPlayer1_PlayStateChange);
+            this.axWindowsMediaPlayer1.KeyUpEvent += new AxWMPLib._WMPOCXEvents_KeyUpEventHandler(this.axWindowsMediaPlayer1_KeyUpEvent);
             // 
             // webBrowser1
             // 
@@ -59,6 +60,8 @@ public partial class MusicPlayer {
             this.Controls.Add(this.webBrowser1);
             this.Controls.Add(this.axWindowsMediaPlayer1);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            // Shown maximized from the start: Mono waits forever when Load maximizes a form that it shows normal.
+            this.WindowState = System.Windows.Forms.FormWindowState.Maximized;
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "MusicPlayer";
             this.Text = "MusicPlayer";
