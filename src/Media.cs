@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Data;
 using System.Data.OleDb;
@@ -193,7 +194,7 @@ namespace ElnoDor
                                 }
                                 // The first picture found becomes the cover even when pictures are
                                 // filtered out, so a video or music folder can still get a cover.
-                                if (mImg == "") mImg = file.ToString();
+                                if (mImg == "") mImg = file.Name;
                                 continue;
                             default:
                                 continue;
@@ -206,10 +207,10 @@ namespace ElnoDor
                 {
                     try
                     {
-                        mName = mDir.TrimEnd("\\".ToCharArray());
+                        mName = mDir.TrimEnd(Path.DirectorySeparatorChar);
                         // Keeps the last path segment, so "D:\Movies\Alien" gives the name
                         // "Alien".
-                        mName = mName.Substring(mName.LastIndexOf("\\") + 1);
+                        mName = mName.Substring(mName.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                         DataRow dr = dtMList.NewRow();
                         // When kinds are mixed, video wins over music, and music wins over
                         // pictures.
@@ -273,6 +274,40 @@ namespace ElnoDor
             {
                 if (conn.State == ConnectionState.Open) conn.Close();
             }
+        }
+        //相册目录里某几类文件的完整路径，按名称排序
+        public string[] GetAlbumFiles(int mid, string[] exts)
+        {
+            string path = "";
+            conn.ConnectionString = strConn;
+            comm.Connection = conn;
+            conn.Open();
+            try
+            {
+                comm.CommandText = "select mPath from mList where ID=@1";
+                comm.Parameters.Add(new OleDbParameter("@1", OleDbType.Integer, 4));
+                comm.Parameters["@1"].Value = mid;
+                path = Convert.ToString(comm.ExecuteScalar());
+            }
+            finally
+            {
+                if (conn.State == ConnectionState.Open) conn.Close();
+            }
+            List<string> files = new List<string>();
+            DirectoryInfo d_Info = new DirectoryInfo(path);
+            if (path != "" && d_Info.Exists)
+            {
+                foreach (FileInfo file in d_Info.GetFiles("*.*"))
+                {
+                    //排除系统隐藏文件
+                    if ((file.Attributes & (FileAttributes.System | FileAttributes.Hidden)) == 0 && Array.IndexOf(exts, file.Extension.ToLower()) > -1)
+                    {
+                        files.Add(file.FullName);
+                    }
+                }
+            }
+            files.Sort();
+            return files.ToArray();
         }
     }
 }
