@@ -160,8 +160,8 @@ namespace ElnoDor
             {
                 comm.CommandText = sql;
                 comm.ExecuteScalar();
-                // Type 0 also clears both background fields, type 2 clears bgImg and type 3 clears
-                // bgMusic. For any other type the command text is unchanged, so the delete runs a
+                // Type 0 also clears both background fields, type 2 (music) clears bgMusic and type 3
+                // (pictures) clears bgImg. For any other type the command text is unchanged, so the delete runs a
                 // second time.
                 switch (type)
                 {
@@ -170,7 +170,7 @@ namespace ElnoDor
                         break;
                     case 2:
                     case 3:
-                        string sqlSys = type == 2 ? "bgImg=''" : "bgMusic=''";
+                        string sqlSys = type == 2 ? "bgMusic=''" : "bgImg=''";
                         comm.CommandText = "update sys set " + sqlSys + " where ID=1";
                         break;
                 }
@@ -252,7 +252,7 @@ namespace ElnoDor
                 {
                     if ((d.Attributes & FileAttributes.System) != FileAttributes.System && (d.Attributes & FileAttributes.Hidden) != FileAttributes.Hidden)
                     {
-                        webBrowser1.Document.InvokeScript("adddirlist", new string[] { d.ToString() });
+                        webBrowser1.Document.InvokeScript("adddirlist", new string[] { d.Name });
                         k++;
                     }
                 }
@@ -272,9 +272,9 @@ namespace ElnoDor
         public void add_openDir(string diskName)
         {
             string dir = AddMediaDir + "\\" + diskName;
-            // Joining onto a drive root such as "C:\" gives "C:\\X", so the double backslash is
-            // collapsed to one.
-            dir = dir.Replace("\\\\", "\\");
+            // Joining onto a drive root such as "C:\" gives "C:\\X" (and "/" gives "/\X"), so the
+            // doubled separator is collapsed to one backslash.
+            dir = dir.Replace(Path.DirectorySeparatorChar + "\\", "\\");
             // A folder without visible subfolders is not entered, and the current list stays.
             if (childDir(dir) == true)
             {
@@ -288,7 +288,7 @@ namespace ElnoDor
         {
             // At the first level below the drive, for example "C:\A" with AddMediaDisk "C:\", the
             // prefix equals the disk. The path resets to the drive root and the page reloads.
-            if (AddMediaDir.Substring(0, AddMediaDir.LastIndexOf("\\") + 1) == AddMediaDisk)
+            if (AddMediaDir.Substring(0, AddMediaDir.LastIndexOf("\\") + 1) == AddMediaDisk.TrimEnd(Path.DirectorySeparatorChar) + "\\")
             {
                 AddMediaDir = AddMediaDisk;
                 webBrowser1.Refresh();
@@ -545,6 +545,8 @@ namespace ElnoDor
             this.ClientSize = new Size(1280, 720);
             this.Controls.Add(this.webBrowser1);
             this.FormBorderStyle = FormBorderStyle.None;
+            // Shown maximized from the start: Mono waits forever when Load maximizes a form that it shows normal.
+            this.WindowState = FormWindowState.Maximized;
             this.Icon = ((Icon)(resources.GetObject("$this.Icon")));
             this.Name = "KSMC";
             this.Text = "酷视家庭媒体中心";

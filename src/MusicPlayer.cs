@@ -118,7 +118,7 @@ namespace ElnoDor
                                         continue;
                                 }
                                 count++;
-                                string changstr = NextFile.ToString();
+                                string changstr = NextFile.Name;
                                 string fileAll = theFolder + @"\" + changstr;
                                 // This collapses the doubled separator when the folder path
                                 // already ends in a backslash, e.g. "D:\Music\" + "\" + "a.mp3".
@@ -219,7 +219,7 @@ namespace ElnoDor
                                             case ".bmp":
                                             case ".gif":
                                                 count++;
-                                                string changstr = NextFile.ToString();
+                                                string changstr = NextFile.Name;
                                                 string fileAll = theFolder + @"\" + changstr;
                                                 fileAll = fileAll.Replace("\\\\", "\\");
 
