@@ -1,6 +1,7 @@
 using System;
 using System.Data.OleDb;
 using System.Drawing;
+using System.IO;
 using System.Windows.Forms;
 
 namespace ElnoDor
@@ -10,7 +11,9 @@ namespace ElnoDor
     /// </summary>
     static class g
     {
-        public static string StartPath = Application.StartupPath + "\\";
+        // The folder of KSMC.exe; the base folder, not the start-up path, so that the program's files
+        // are found also when a test host runs its code.
+        public static string StartPath = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + "\\";
         public static string UIDir = StartPath + "UI\\";
         public static string jscss = UIDir + "jscss\\";
         public static string skin = "default";
