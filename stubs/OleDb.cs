@@ -1,7 +1,8 @@
 // Stand-in for the Access (Jet) engine behind System.Data.OleDb, which Mono does not implement and
 // which cannot be had here. Only the members that the program calls; each is handed on to SQLite
 // through Mono.Data.Sqlite. The Jet SQL that the program uses is turned into SQLite's before it runs,
-// and a database file that does not exist is created from the schema beside it (same name, .sql).
+// and a database file that does not exist (or is empty) is created from the schema beside it (same
+// name, .sql).
 using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
@@ -25,7 +26,7 @@ namespace System.Data.OleDb
         public void Open()
         {
             string file = Regex.Match(ConnectionString, @"Data Source=([^;]*)", RegexOptions.IgnoreCase).Groups[1].Value.Trim().Replace('\\', Path.DirectorySeparatorChar);
-            bool isNew = !File.Exists(file);
+            bool isNew = !File.Exists(file) || new FileInfo(file).Length == 0;
             OleDbCommand.Run(() =>
             {
                 sqlite = new SqliteConnection("Data Source=" + file);
