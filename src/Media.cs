@@ -294,10 +294,9 @@ namespace ElnoDor
                 if (conn.State == ConnectionState.Open) conn.Close();
             }
             List<string> files = new List<string>();
-            DirectoryInfo d_Info = new DirectoryInfo(path);
-            if (path != "" && d_Info.Exists)
+            if (path != "" && Directory.Exists(path))
             {
-                foreach (FileInfo file in d_Info.GetFiles("*.*"))
+                foreach (FileInfo file in new DirectoryInfo(path).GetFiles("*.*"))
                 {
                     //排除系统隐藏文件
                     if ((file.Attributes & (FileAttributes.System | FileAttributes.Hidden)) == 0 && Array.IndexOf(exts, file.Extension.ToLower()) > -1)
