@@ -161,8 +161,8 @@ namespace ElnoDor
                 comm.CommandText = sql;
                 comm.ExecuteScalar();
                 // Type 0 also clears both background fields, type 2 (music) clears bgMusic and type 3
-                // (pictures) clears bgImg. For any other type the command text is unchanged, so the delete runs a
-                // second time.
+                // (pictures) clears bgImg. For any other type the command text is unchanged, so the
+                // delete runs a second time.
                 switch (type)
                 {
                     case 0:

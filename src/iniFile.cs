@@ -9,7 +9,7 @@ namespace ElnoDor
     /// </summary>
     class iniFile
     {
-        public string path;
+        private string path;
 
         public iniFile(string INIPath)
         {
