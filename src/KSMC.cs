@@ -487,8 +487,8 @@ namespace ElnoDor
             {
                 string urlFor = webBrowser1.Url.ToString().ToLower();
                 // Esc and Backspace only act on the net or game pages. Quotes are stripped from
-                // the ini values before matching.
-                if (urlFor.IndexOf(netMC_net.ToLower().Replace("\"", "")) > -1 || urlFor.IndexOf(netMC_game.ToLower().Replace("\"", "")) > -1)
+                // the ini values before matching; an empty value matches no page.
+                if ((netMC_net.Replace("\"", "") != "" && urlFor.IndexOf(netMC_net.ToLower().Replace("\"", "")) > -1) || (netMC_game.Replace("\"", "") != "" && urlFor.IndexOf(netMC_game.ToLower().Replace("\"", "")) > -1))
                 {
                     webBrowser1.Navigate(g.UIDir + g.skin + "\\" + g.screenSize + "\\goHome.html");
                 }
@@ -497,6 +497,9 @@ namespace ElnoDor
 
         private void webBrowser1_Navigated(object sender, WebBrowserNavigatedEventArgs e)
         {
+            // Only the program's own pages, which are local files, may call this form from their
+            // script; a net or game page from outside gets no window.external.
+            webBrowser1.ObjectForScripting = e.Url.IsFile ? this : null;
             // A browser error page, recognised by its title, also sends the UI home.
             if (webBrowser1.DocumentTitle == "无法找到该页" || webBrowser1.DocumentTitle == "无法找到资源。" || webBrowser1.DocumentTitle == "找不到服务器")
             {
@@ -505,7 +508,7 @@ namespace ElnoDor
             string urlFor = webBrowser1.Url.ToString().ToLower();
             // Pages under the configured net or game addresses send the UI home, except while
             // PlayMediaType is 4 or 5.
-            if ((urlFor.IndexOf(netMC_net.ToLower().Replace("\"", "")) > -1 || urlFor.IndexOf(netMC_game.ToLower().Replace("\"", "")) > -1) && (PlayMediaType != 4 && PlayMediaType != 5))
+            if (((netMC_net.Replace("\"", "") != "" && urlFor.IndexOf(netMC_net.ToLower().Replace("\"", "")) > -1) || (netMC_game.Replace("\"", "") != "" && urlFor.IndexOf(netMC_game.ToLower().Replace("\"", "")) > -1)) && (PlayMediaType != 4 && PlayMediaType != 5))
             {
                 webBrowser1.Navigate(g.UIDir + g.skin + "\\" + g.screenSize + "\\goHome.html");
             }

@@ -107,6 +107,7 @@ namespace System.Windows.Forms
                 }
                 string name = words[0];
                 words.RemoveAt(0);
+                if (ObjectForScripting == null) { Console.WriteLine("error: this page has no window.external"); return; }
                 Type type = ObjectForScripting.GetType();
                 MethodInfo method = Array.Find(type.GetMethods(), m => m.Name == name && m.GetParameters().Length == words.Count);
                 FieldInfo field = type.GetField(name);

@@ -182,7 +182,7 @@ namespace ElnoDor.Tests
         }
 
         [Fact]
-        public void NetAndGamePages_StayOnlyForTheirTypes_AndEscapeOrAMissingPageGoesHome()
+        public void NetAndGamePages_StayOnlyForTheirTypes_GetNoWindowExternal_AndEscapeOrAMissingPageGoesHome()
         {
             KSMC home = Home();
             WebBrowser browser = home.Controls.OfType<WebBrowser>().Single();
@@ -195,11 +195,24 @@ namespace ElnoDor.Tests
             home.PlayMediaType = 4;
             browser.Navigate("http://localhost/net/");
             Assert.DoesNotContain("goHome.html", Take());
-            typeof(Control).GetMethod("OnPreviewKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(browser, new object[] { new PreviewKeyDownEventArgs(Keys.Escape) });
+            Assert.Null(browser.ObjectForScripting);
+            Escape(browser);
             Assert.Contains("goHome.html", Take());
+            Assert.Same(home, browser.ObjectForScripting);
 
             browser.Navigate(g.UIDir + g.skin + "\\" + g.screenSize + "\\missing.html");
             Assert.Contains("goHome.html", Take());
+
+            home.netMC_net = home.netMC_game = "";
+            home.PlayMediaType = 1;
+            browser.Navigate(g.UIDir + g.skin + "\\" + g.screenSize + "\\setting.html");
+            Escape(browser);
+            Assert.DoesNotContain("goHome.html", Take());
+        }
+
+        private static void Escape(WebBrowser browser)
+        {
+            typeof(Control).GetMethod("OnPreviewKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(browser, new object[] { new PreviewKeyDownEventArgs(Keys.Escape) });
         }
     }
 }
