@@ -62,7 +62,9 @@ namespace ElnoDor
             this.webBrowser1.IsWebBrowserContextMenuEnabled = false;
             this.webBrowser1.ScrollBarsEnabled = false;
             this.webBrowser1.ObjectForScripting = this;
-            webBrowser1.Document.Window.Error += new HtmlElementErrorEventHandler(Window_Error);
+            // Each page loaded gets a window of its own, so the error handler goes on each page's
+            // window once that page is there.
+            webBrowser1.DocumentCompleted += delegate { webBrowser1.Document.Window.Error += new HtmlElementErrorEventHandler(Window_Error); };
             g.mouse_event(1, -this.Width, this.Height, 0, 0);
         }
         //系统错误处理 

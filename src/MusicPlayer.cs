@@ -46,8 +46,9 @@ namespace ElnoDor
             // class is ComVisible.
             webBrowser1.ObjectForScripting = this;
             // Script errors raised by the skin page are marked handled so no error dialog appears
-            // over the full-screen view.
-            webBrowser1.Document.Window.Error += new HtmlElementErrorEventHandler(Window_Error);
+            // over the full-screen view. The handler goes on the page's window once the page is
+            // there.
+            webBrowser1.DocumentCompleted += delegate { webBrowser1.Document.Window.Error += new HtmlElementErrorEventHandler(Window_Error); };
             g.mouse_event(1, -this.Width, this.Height, 0, 0);
 
         }

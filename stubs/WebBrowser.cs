@@ -21,6 +21,7 @@ namespace System.Windows.Forms
         public bool ScrollBarsEnabled { get; set; }
         public object ObjectForScripting { get; set; }
         public event WebBrowserNavigatedEventHandler Navigated;
+        public event WebBrowserDocumentCompletedEventHandler DocumentCompleted;
 
         static WebBrowser()
         {
@@ -42,6 +43,7 @@ namespace System.Windows.Forms
                 url = value;
                 Console.WriteLine("navigate: " + url);
                 if (Navigated != null) Navigated(this, new WebBrowserNavigatedEventArgs(url));
+                if (DocumentCompleted != null) DocumentCompleted(this, new WebBrowserDocumentCompletedEventArgs(url));
             }
         }
 
