@@ -138,11 +138,14 @@ namespace ElnoDor
                         MessageBox.Show(error.Message);
                     }
                     // This removes the trailing '*' so Split gives no empty last entry, e.g.
-                    // "a.mp3*b.mp3*" gives two paths.
-                    files = files.Substring(0, files.LastIndexOf("*"));
-                    mlArr = files.Split('*');
-                    axWindowsMediaPlayer1.URL = mlArr[0];
-                    axWindowsMediaPlayer1.Ctlcontrols.play();
+                    // "a.mp3*b.mp3*" gives two paths. A folder with no music left plays nothing.
+                    if (files != "")
+                    {
+                        files = files.Substring(0, files.LastIndexOf("*"));
+                        mlArr = files.Split('*');
+                        axWindowsMediaPlayer1.URL = mlArr[0];
+                        axWindowsMediaPlayer1.Ctlcontrols.play();
+                    }
                     webBrowser1.Document.InvokeScript("showMediaInfo", new String[] { title, picsrc, mlArr.Length.ToString(), filesname.TrimEnd('*') });
 
                 }

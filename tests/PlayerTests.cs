@@ -25,7 +25,7 @@ namespace ElnoDor.Tests
         }
 
         [Fact]
-        public void Music_PlaysTheTracks_MovesAndWraps_AndGoesOnAtTheEnd()
+        public void Music_PlaysTheTracks_MovesAndWraps_AndGoesOnAtTheEnd_OrShowsNoneLeft()
         {
             Album("Songs", "a.wav", "b.wav");
             MusicPlayer player = (MusicPlayer)Open(2, "Songs");
@@ -46,6 +46,13 @@ namespace ElnoDor.Tests
             string first = Regex.Escape(player.mlArr[0]), second = Regex.Escape(player.mlArr[1]);
             string pattern = "wmppsMediaEnded " + first + ".*wmppsPlaying " + second + ".*wmppsMediaEnded " + second + ".*wmppsPlaying " + first;
             Assert.Matches(new Regex(pattern, RegexOptions.Singleline), Await(pattern));
+
+            string empty = Album("Empty", "a.wav", "c.png");
+            player = (MusicPlayer)Open(2, "Empty");
+            File.Delete(Path.Combine(empty, "a.wav"));
+            Take();
+            player.GetMusicInfo();
+            Assert.Matches(@"^script: showMediaInfo\(""Empty"", "".*c\.png"", ""0"", """"\)$", Take().Trim());
         }
 
         [Fact]
