@@ -90,14 +90,13 @@ namespace ElnoDor
         //dir:目录路径，mt:媒体类型(0为全部)，路径格式为：C:\Doc
         public bool AddMedia(string dir, int mt)
         {
-            string[] array ={ dir };
             g.AddMediaType = mt;
             bool flag = false;
             // Any exception from the add is reported as false.
             try
             {
                 Media m = new Media();
-                if (m.Add(array) == true)
+                if (m.Add(new string[] { dir }) == true)
                 {
                     flag = true;
                 }
@@ -135,7 +134,7 @@ namespace ElnoDor
             foreach (DriveInfo drive in drives)
             {
                 //剔除光驱
-                if (drive.IsReady && drive.DriveType.ToString() != "CDRom")
+                if (drive.IsReady && drive.DriveType != DriveType.CDRom)
                 {
                     driveList += drive.Name + "|";
                 }
@@ -197,7 +196,7 @@ namespace ElnoDor
             foreach (DriveInfo drive in drives)
             {
                 //剔除光驱
-                if (drive.IsReady && drive.DriveType.ToString() != "CDRom")
+                if (drive.IsReady && drive.DriveType != DriveType.CDRom)
                 {
                     // Integer division truncates the size to whole GiB. For example,
                     // 500,107,862,016 bytes shows as 465.
@@ -332,7 +331,7 @@ namespace ElnoDor
             try
             {
                 // If the count fails, mzs keeps its previous value.
-                mzs = Convert.ToInt32(comm.ExecuteScalar().ToString());
+                mzs = Convert.ToInt32(comm.ExecuteScalar());
             }
               catch (OleDbException)
               {
@@ -352,7 +351,7 @@ namespace ElnoDor
                   return;
               }
               // The page count rounds up over pages of 8 rows, so mzs=17 gives ap=3.
-              ap = (int)System.Math.Ceiling((double)mzs / 8);
+              ap = (int)System.Math.Ceiling((double)mzs / psize);
               conn.Open();
             try
             {
@@ -372,7 +371,7 @@ namespace ElnoDor
                     OleDbDataReader reader = comm.ExecuteReader();
                     int m = 0; string thisHtml = ""; StringBuilder allHtml = new StringBuilder(); string mTitle = "";
                     webBrowser1.Document.InvokeScript("clearMidArr");
-                    string defaultMCover = g.getCover(System.Convert.ToInt16(PlayMediaType));
+                    string defaultMCover = g.getCover(PlayMediaType);
                     while (reader.Read())
                     {
                         webBrowser1.Document.InvokeScript("addMidArr", new string[] { reader[0].ToString() });

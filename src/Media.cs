@@ -107,7 +107,7 @@ namespace ElnoDor
                 #endregion
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             { return false; }
             finally
             {
@@ -241,7 +241,7 @@ namespace ElnoDor
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
         }
@@ -266,7 +266,7 @@ namespace ElnoDor
                     return false;
                 }
             }
-            catch (Exception ex) 
+            catch (Exception) 
             {
                 return false; 
             }

@@ -65,7 +65,7 @@ namespace ElnoDor
             try
             {
 
-                comm.CommandText = @"select mName,mCover,mPath from mList  where  ID=" + Convert.ToInt32(g.PlayMediaId) + " ";
+                comm.CommandText = @"select mName,mCover,mPath from mList  where  ID=" + g.PlayMediaId + " ";
                 OleDbDataReader dr = comm.ExecuteReader();
                 string nowbgpic = g.getCover(2);
                 string title = "";
@@ -82,7 +82,6 @@ namespace ElnoDor
                 }
                 dr.Close();
                 string files = "";
-                int count = 0;
                 string filesname = "";
                 DirectoryInfo theFolder = new DirectoryInfo(path);
                 if (theFolder.Exists == true)
@@ -118,7 +117,6 @@ namespace ElnoDor
                                     default:
                                         continue;
                                 }
-                                count++;
                                 string changstr = NextFile.Name;
                                 string fileAll = theFolder + @"\" + changstr;
                                 // This collapses the doubled separator when the folder path
@@ -204,7 +202,6 @@ namespace ElnoDor
                     if (path != "")
                     {
                         string files = "";
-                        int count = 0;
                         DirectoryInfo theFolder = new DirectoryInfo(path);
                         if (theFolder.Exists == true)
                         {
@@ -222,7 +219,6 @@ namespace ElnoDor
                                             case ".png":
                                             case ".bmp":
                                             case ".gif":
-                                                count++;
                                                 string changstr = NextFile.Name;
                                                 string fileAll = theFolder + @"\" + changstr;
                                                 fileAll = fileAll.Replace("\\\\", "\\");
@@ -242,8 +238,7 @@ namespace ElnoDor
                             if (files != "")
                             {
                                 files = files.Substring(0, files.LastIndexOf("*"));
-                                string info = files;
-                                webBrowser1.Document.InvokeScript("setBgImg", new String[] { info });
+                                webBrowser1.Document.InvokeScript("setBgImg", new String[] { files });
                             }
                         }
                     }
@@ -284,11 +279,10 @@ namespace ElnoDor
                 {
                     // This sits in a finally block so the delete still runs if the bgMusic check
                     // throws.
-                    comm.CommandText = @"delete * from mList  where  ID=" + Convert.ToInt32(g.delMediaId) + " ";
-                    string result = comm.ExecuteNonQuery().ToString();
+                    comm.CommandText = @"delete * from mList  where  ID=" + g.delMediaId + " ";
                     // ExecuteNonQuery returns the number of rows affected, so 0 means nothing
                     // matched.
-                    if (int.Parse(result) > 0)
+                    if (comm.ExecuteNonQuery() > 0)
                     {
                         isSuccess = true;
                     }
@@ -312,9 +306,8 @@ namespace ElnoDor
             conn.Open();
             try
             {
-                comm.CommandText = @"update sys set bgMusic=" + Convert.ToInt32(g.PlayMediaId) + "  where  ID=1";
-                string result = comm.ExecuteNonQuery().ToString();
-                if (int.Parse(result) > 0)
+                comm.CommandText = @"update sys set bgMusic=" + g.PlayMediaId + "  where  ID=1";
+                if (comm.ExecuteNonQuery() > 0)
                 {
                     // Returning from inside try still runs the finally block, which closes the
                     // connection.
