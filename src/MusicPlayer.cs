@@ -345,32 +345,32 @@ namespace ElnoDor
         //快捷键支持
         private void axWindowsMediaPlayer1_KeyUpEvent(object sender, _WMPOCXEvents_KeyUpEvent e)
         {
-            switch (e.nKeyCode)
+            switch ((Keys)e.nKeyCode)
             {
-                case 8://BackSpace,Esc
-                case 27:
+                case Keys.Back:
+                case Keys.Escape:
                     MpDoStop();
                     break;
-                case 13://ENTER,Space
-                case 32:
+                case Keys.Enter:
+                case Keys.Space:
                     MpDoPause();
                     break;
-                case 37://Left
+                case Keys.Left:
                     MpDoBack();
                     break;
-                case 39://Right
+                case Keys.Right:
                     MpDoForward();
                     break;
-                case 38://Up
+                case Keys.Up:
                     MpDoPrev();
                     break;
-                case 40://Down
+                case Keys.Down:
                     MpDoNext();
                     break;
-                case 33://PageUp
-                case 34://PageDown
-                case 35://End
-                case 36://Home
+                case Keys.PageUp:
+                case Keys.PageDown:
+                case Keys.End:
+                case Keys.Home:
                     break;
             }
         }

@@ -58,15 +58,15 @@ namespace ElnoDor
         //快捷键支持
         private void axWindowsMediaPlayer1_KeyUpEvent(object sender, _WMPOCXEvents_KeyUpEvent e)
         {
-            switch (e.nKeyCode)
+            switch ((Keys)e.nKeyCode)
             {
-                case 8://BackSpace,Esc
-                case 27:
+                case Keys.Back:
+                case Keys.Escape:
                     axWindowsMediaPlayer1.Ctlcontrols.stop();
                     closeForm();
                     break;
-                case 13://ENTER,Space
-                case 32:
+                case Keys.Enter:
+                case Keys.Space:
                     if (axWindowsMediaPlayer1.playState == WMPPlayState.wmppsPlaying)
                     {
                         axWindowsMediaPlayer1.Ctlcontrols.pause();
@@ -76,10 +76,10 @@ namespace ElnoDor
                         axWindowsMediaPlayer1.Ctlcontrols.play();
                     }
                     break;
-                case 38://Up
+                case Keys.Up:
                     PlayFile(NowFileId > 0 ? NowFileId - 1 : 0);
                     break;
-                case 40://Down
+                case Keys.Down:
                     PlayNext();
                     break;
             }
