@@ -270,9 +270,9 @@ namespace ElnoDor
             }
         }
         //打开目录函数
-        public void add_openDir(string diskName)
+        public void add_openDir(string dirName)
         {
-            string dir = AddMediaDir + "\\" + diskName;
+            string dir = AddMediaDir + "\\" + dirName;
             // Joining onto a drive root such as "C:\" gives "C:\\X" (and "/" gives "/\X"), so the
             // doubled separator is collapsed to one backslash.
             dir = dir.Replace(Path.DirectorySeparatorChar + "\\", "\\");
@@ -298,9 +298,9 @@ namespace ElnoDor
             // Going up from "C:\A\B" strips two levels to "C:". Reopening "A" through add_openDir
             // then rebuilds the list for "C:\A".
             AddMediaDir = AddMediaDir.Substring(0, AddMediaDir.LastIndexOf("\\"));
-            string diskName = AddMediaDir.Substring(AddMediaDir.LastIndexOf("\\") + 1);
+            string dirName = AddMediaDir.Substring(AddMediaDir.LastIndexOf("\\") + 1);
             AddMediaDir = AddMediaDir.Substring(0, AddMediaDir.LastIndexOf("\\"));
-            add_openDir(diskName);
+            add_openDir(dirName);
         }
         //切换皮肤
         public bool changeSkin(int sID)

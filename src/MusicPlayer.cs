@@ -67,7 +67,7 @@ namespace ElnoDor
 
                 comm.CommandText = @"select mName,mCover,mPath from mList  where  ID=" + g.PlayMediaId + " ";
                 OleDbDataReader dr = comm.ExecuteReader();
-                string nowbgpic = g.getCover(2);
+                string defaultMCover = g.getCover(2);
                 string title = "";
                 string picsrc = "";
                 string path = "";
@@ -77,7 +77,7 @@ namespace ElnoDor
                     title = g.BitSubString(dr[0].ToString(), 0, 45);
                     // A cover name is taken relative to the album folder. An empty cover falls
                     // back to the picture from g.getCover(2).
-                    picsrc = dr[1].ToString() != "" ? dr[2].ToString() + @"\" + dr[1].ToString() : nowbgpic;
+                    picsrc = dr[1].ToString() != "" ? dr[2].ToString() + @"\" + dr[1].ToString() : defaultMCover;
                     path = dr[2].ToString();
                 }
                 dr.Close();
@@ -117,8 +117,8 @@ namespace ElnoDor
                                     default:
                                         continue;
                                 }
-                                string changstr = NextFile.Name;
-                                string fileAll = theFolder + @"\" + changstr;
+                                string name = NextFile.Name;
+                                string fileAll = theFolder + @"\" + name;
                                 // This collapses the doubled separator when the folder path
                                 // already ends in a backslash, e.g. "D:\Music\" + "\" + "a.mp3".
                                 fileAll = fileAll.Replace("\\\\", "\\");
@@ -127,7 +127,7 @@ namespace ElnoDor
                                 files = files + fileAll + "*";
                                 // The display name drops only the last extension, e.g. "a.b.mp3"
                                 // gives "a.b".
-                                filesname = filesname + changstr.Substring(0, changstr.LastIndexOf(".")) + "*";
+                                filesname = filesname + name.Substring(0, name.LastIndexOf(".")) + "*";
                             }
                         }
                     }
@@ -219,8 +219,8 @@ namespace ElnoDor
                                             case ".png":
                                             case ".bmp":
                                             case ".gif":
-                                                string changstr = NextFile.Name;
-                                                string fileAll = theFolder + @"\" + changstr;
+                                                string name = NextFile.Name;
+                                                string fileAll = theFolder + @"\" + name;
                                                 fileAll = fileAll.Replace("\\\\", "\\");
 
                                                 files = files + fileAll + "*";
@@ -266,10 +266,10 @@ namespace ElnoDor
                 try
                 {
                     comm.CommandText = @"select bgMusic from sys  where  ID=1 ";
-                    string isNowMuisc = comm.ExecuteScalar().ToString();
+                    string bgMusicId = comm.ExecuteScalar().ToString();
                     // bgMusic is cleared when it names the album being removed, so it never points
                     // at a deleted row.
-                    if (isNowMuisc == g.delMediaId.ToString())
+                    if (bgMusicId == g.delMediaId.ToString())
                     {
                         comm.CommandText = @"update sys set bgMusic=''  where  ID=1";
                         comm.ExecuteNonQuery();
@@ -490,8 +490,8 @@ namespace ElnoDor
         {
             string btxt = "";
             // This gives the share played, e.g. 30 s of 120 s gives 25%.
-            double txt = axWindowsMediaPlayer1.Ctlcontrols.currentPosition / axWindowsMediaPlayer1.currentMedia.duration;
-            string strData = Convert.ToString(Math.Round(txt * 100));
+            double share = axWindowsMediaPlayer1.Ctlcontrols.currentPosition / axWindowsMediaPlayer1.currentMedia.duration;
+            string strData = Convert.ToString(Math.Round(share * 100));
             // A zero duration makes the quotient NaN, whose text depends on the current culture.
             // This comparison turns that text into "0".
             btxt = strData == "非数字" ? "0" : strData + "%";
