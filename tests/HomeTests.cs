@@ -10,7 +10,7 @@ using WebBrowser = ksmc::System.Windows.Forms.WebBrowser;
 
 namespace ElnoDor.Tests
 {
-    public class HomeTests : JobTest
+    public class HomeTests : MediaCenterTest
     {
         [Fact]
         public void Start_ShowsHomePageOfSavedSkin_ReadsIniAndCutsTitles()

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ElnoDor.Tests
 {
-    public class PlayerTests : JobTest
+    public class PlayerTests : MediaCenterTest
     {
         /// <summary>Adds the album at dir/path and opens it from the home form, as a click on it does.</summary>
         private Form Open(int type, string path)

@@ -17,13 +17,13 @@ namespace ElnoDor.Tests
     /// Each test gets an empty library, a folder of its own for media, and what the forms send to the
     /// page (the browser stand-in's standard output); the forms it opened are closed after it.
     /// </summary>
-    public abstract class JobTest : IDisposable
+    public abstract class MediaCenterTest : IDisposable
     {
         protected readonly string dir = Path.Combine(Path.GetTempPath(), "ksmc-" + Guid.NewGuid().ToString("N"));
         private readonly StringWriter output = new StringWriter();
         private readonly TextWriter console = Console.Out;
 
-        protected JobTest()
+        protected MediaCenterTest()
         {
             Directory.CreateDirectory(dir);
             Sql("delete from mList");
